@@ -44,7 +44,7 @@ public class General : MonoBehaviour
 
         // The kill count is static and must start from zero, or the previous run's kills would
         // count toward this mission.
-        DamageManager.counter = 0;
+        EnemyHealth.counter = 0;
         EnemyBehavior.alert =false;
         AudioListener.pause = false;
         if (isWaypoinsMission)
@@ -174,7 +174,7 @@ public class General : MonoBehaviour
         }
         // Once the required kills are reached, completion waits completeTimer seconds of scaled
         // time. With 3, that is about 3 seconds, and pausing stops the countdown.
-        if (DamageManager.counter >= counter)
+        if (EnemyHealth.counter >= counter)
         {
             completeTimer -= Time.deltaTime;
             if (completeTimer <= 0)
