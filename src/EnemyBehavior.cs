@@ -158,7 +158,7 @@ public class EnemyBehavior : MonoBehaviour {
 		void Run(){
 				soldierAnim.SetBool("Run",true);
 				soldierAnim.SetBool("Idle",false);
-				soldierAnim.SetBool("Walk",false);
+				soldierAnim.SetBool("Walking",false);
 				soldierAnim.SetBool("Attack",false);		
 				// Runs to the current target at speed 2.2 and uses the same half-second damage
 				// window once it is within 1.5 units.
