@@ -134,8 +134,6 @@ public class EnemyBehavior : MonoBehaviour {
 						if (HealthBar.fillAmount==0) {
 								General.isMissionFailed=true;
 						}
-				} else if (!SniperMission) {
-						PlayerDamage ();
 				}
 		}
 		void Idle (){

@@ -103,8 +103,7 @@ public class General : MonoBehaviour
         {
             Analytics.CustomEvent("LevelCompleted", new Dictionary<string, object>());
             completePanel.SetActive(true);
-            // Time is not frozen here, unlike pause, so the scene keeps simulating behind the
-            // panel.
+            Time.timeScale = 0;
             AudioListener.pause = true;
             RF_Zoom.GetComponent<Gun>().Zooming = false;
             showGun.SetActive(false);

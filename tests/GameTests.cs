@@ -65,13 +65,15 @@ public class GameTests {
 	[Fact]
 	public void AssaultFailsWhenTheEnemiesKillThePlayer () {
 		var general = Assault ("Scene11", 2);
-		Mission.Player (new Vector3 (0, 0, 0)).hitPoints = 10;
+		var player = Mission.Player (new Vector3 (0, 0, 0));
+		player.hitPoints = 10;
 		Mission.Enemy ("Enemy", null, new Vector3 (0, 0, 20)).SniperMission = false;
 		Frames (1, 0.25f);
 		EnemyBehavior.alert = true;
-		Frames (1, 0.25f);
-		Assert.False (AssualtGeneral.isMissionFailed);
 		Frames (2, 0.25f);
+		Assert.Equal (5, player.hitPoints);
+		Assert.False (AssualtGeneral.isMissionFailed);
+		Frames (3, 0.25f);
 		Assert.True (general.failPanel.activeSelf);
 		Assert.Equal (0, Time.timeScale);
 	}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TouchControlsKit;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static GameTests;
 
@@ -120,6 +121,8 @@ public class SniperTests {
 	[Fact]
 	public void CompletesOnlyAfterTheKillTargetAndTheTimerThenUnlocksAndShowsTheAd () {
 		var general = Mission.Sniper ("Scene1", 2);
+		Mission.Player (new Vector3 (0, 0, 0));
+		Mission.Enemy ("Enemy", new GameObject ("Bar").AddComponent<Image> (), new Vector3 (0, 0, 20));
 		Sdk.ready.Add ("UnityAds");
 		Frames (1);
 		EnemyHealth.counter = 1;
@@ -135,6 +138,10 @@ public class SniperTests {
 		Assert.Equal (1, PlayerPrefs.GetInt ("Level01"));
 		Assert.Equal (new[] { "UnityAds" }, Shows ());
 		Assert.Contains ("Analytics.LevelCompleted", Sdk.calls);
+		Assert.Equal (0, Time.timeScale);
+		EnemyBehavior.alert = true;
+		Frames (4);
+		Assert.False (General.isMissionFailed);
 	}
 
 	public static IEnumerable<object[]> Scenes => Enumerable.Range (1, 20).Select (n => new object[] { n });
