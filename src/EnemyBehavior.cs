@@ -204,7 +204,7 @@ public class EnemyBehavior : MonoBehaviour {
 		// A shot sound spawns, then the count goes 10 down to 0, so one sound comes every 11
 		// calls.
 		if (currentFrame == 0) {
-			GameObject gunSound = Instantiate (shootSound, transform.position,transform.rotation) as GameObject;
+			Instantiate (shootSound, transform.position,transform.rotation);
 			currentFrame = shootFrames;
 		}
 		else {
