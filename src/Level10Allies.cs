@@ -17,23 +17,23 @@ public class Level10Allies : MonoBehaviour {
         // frame.
         if (timer >= 25 && timer < 30)
         {
-            AlliesRemaining.text = string.Format("Allies Remaining: 5");
+            AlliesRemaining.text = "Allies Remaining: 5";
         }
         else if (timer >= 20 && timer < 25)
         {
-            AlliesRemaining.text = string.Format("Allies Remaining: 4");
+            AlliesRemaining.text = "Allies Remaining: 4";
         }
         else if (timer >= 15 && timer < 20)
         {
-            AlliesRemaining.text = string.Format("Allies Remaining: 3");
+            AlliesRemaining.text = "Allies Remaining: 3";
         }
         else if (timer >= 10 && timer < 15)
         {
-            AlliesRemaining.text = string.Format("Allies Remaining: 2");
+            AlliesRemaining.text = "Allies Remaining: 2";
         }
         else if (timer >= 5 && timer < 10)
         {
-            AlliesRemaining.text = string.Format("Allies Remaining: 1");
+            AlliesRemaining.text = "Allies Remaining: 1";
         }
         else
         {
