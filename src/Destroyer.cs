@@ -20,7 +20,7 @@ public class Destroyer : MonoBehaviour {
 			Destroy (this.gameObject, 2);
 				}
 		}
-	void OnCollisionEnter(Collision bullet) {
+	void OnCollisionEnter(Collision collision) {
 		if (isBullet) {
 			Destroy (this.gameObject);
 				}		
